@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using MiniJSONDecode;
+using UnityEngine;
+
+[Serializable]
+public class Leaderboard : MonoBehaviour
+{
+	private string webURL = "http://cloud.studio.example/api/proengine";
+
+	[HideInInspector]
+	public List<string> ids = new List<string>();
+
+	[HideInInspector]
+	public List<string> scores = new List<string>();
+
+	[HideInInspector]
+	public List<string> names = new List<string>();
+
+	public virtual IEnumerator GetScores(int limit, List<string> friends, Boo.Lang.ICallable callback)
+	{
+		ids = new List<string>();
+		scores = new List<string>();
+		names = new List<string>();
+		WWWForm form = new WWWForm();
+		form.AddField("limit", limit);
+		if (friends != null)
+		{
+			IEnumerator enumerator = friends.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					string friend = (string)enumerator.Current;
+					form.AddField("fbid[]", friend);
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+		}
+		WWW w = new WWW(webURL + "/getscore", form);
+		yield return w;
+		if (w.error != null)
+		{
+			UnityEngine.Debug.Log("error: " + w.error);
+		}
+		else
+		{
+			IDictionary result = Json.Deserialize(w.text) as IDictionary;
+			IList rows = result["data"] as IList;
+			IEnumerator enumerator2 = rows.GetEnumerator();
+			try
+			{
+				while (enumerator2.MoveNext())
+				{
+					IDictionary row = (IDictionary)enumerator2.Current;
+					ids.Add((string)row["fbid"]);
+					names.Add((string)row["name"]);
+					scores.Add((string)row["score"]);
+				}
+			}
+			finally
+			{
+				IDisposable disposable2 = enumerator2 as IDisposable;
+				if (disposable2 != null)
+				{
+					disposable2.Dispose();
+				}
+			}
+		}
+		callback.Call(new object[0]);
+	}
+
+	public virtual IEnumerator SubmitScore(string fbid, string name, int score)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("fbid", fbid);
+		form.AddField("name", name);
+		form.AddField("score", score.ToString());
+		WWW w = new WWW(webURL + "/submitscore", form);
+		yield return w;
+		if (w.error != null)
+		{
+			UnityEngine.Debug.Log("error: " + w.error);
+		}
+	}
+}
