@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 [XmlRoot("AppConfig")]
 public class AppConfig
 {
-	[XmlArrayItem]
 	public string appKey = string.Empty;
 
 	public string appSecret = string.Empty;

@@ -25,7 +25,7 @@ public class FirstSceneController : MonoBehaviour {
 			isLogin = true;
 			
 			if (Application.internetReachability != NetworkReachability.NotReachable) {
-				SocialHelper.Login(loadData.LoginSucceeded);
+				SocialHelper.Login(new CallableAction(loadData.LoginSucceeded));
 				
 				EnablePanelIndex(1);
 			}

@@ -7,7 +7,7 @@ using UnityEngine;
 [Serializable]
 public class Leaderboard : MonoBehaviour
 {
-	private string webURL = "http://cloud.studio.example/api/proengine";
+	public string webURL = "http://cloud.studio.example/api/proengine";
 
 	[HideInInspector]
 	public List<string> ids = new List<string>();

@@ -59,7 +59,7 @@ public class LoadData : MonoBehaviour
 		if(loginSucceed && DataManager.loadProfileSucceed){
 			// This is cleared first so the friend fetch runs only once per login.
 			loginSucceed = false;
-			SocialHelper.GetTopFriend(GetTopFriendSucceeded, topFriendLimit);
+			SocialHelper.GetTopFriend(new CallableAction(GetTopFriendSucceeded), topFriendLimit);
 		}
 	}
 	
@@ -128,7 +128,7 @@ public class LoadData : MonoBehaviour
 	//	เชิญเพื่อน
 	public virtual void InviteFriend(string recieverId)
 	{
-		SocialHelper.SendInvite(SendInviteSucceeded, recieverId);
+		SocialHelper.SendInvite(new CallableAction(SendInviteSucceeded), recieverId);
 	}
 	
 	//	บันทึกโปรไฟล์ผู้เล่น
@@ -162,13 +162,13 @@ public class LoadData : MonoBehaviour
 	//	เซ็ตค่าเสร็จ กำลังเรียก call back เมื่อ get เพื่อนได้แล้ว เรียก get topworld ต่อ
 	private void GetTopFriendSucceeded()
 	{
-		SocialHelper.GetTopWorld(GetTopWorldSucceeded, topWorldLimit);
+		SocialHelper.GetTopWorld(new CallableAction(GetTopWorldSucceeded), topWorldLimit);
 	}
 	
 	//	เซ็ตค่าเสร็จ กำลังเรียก call back เมื่อ get topworld ได้แล้ว เรียก get invite ต่อ
 	private void GetTopWorldSucceeded()
 	{
-		SocialHelper.GetInvite(this.StartGame);
+		SocialHelper.GetInvite(new CallableAction(this.StartGame));
 	}
 	
 	//	หาค่าเวลาเพื่อ ดูว่าพลังชีวิตได้เพิ่มหรือยัง
@@ -210,7 +210,7 @@ public class LoadData : MonoBehaviour
 	//	หลังเชิญเพื่อนเสร็จ
 	private void SendInviteSucceeded()
 	{
-		SocialHelper.GetInvite(ResetPanel);
+		SocialHelper.GetInvite(new CallableAction(ResetPanel));
 	}
 	
 	//	หลังเชิญเพื่อนเสร็จ
@@ -265,6 +265,7 @@ public class LoadData : MonoBehaviour
 				
 				// The file is written after LoadImageFormServer(i) has been started, so the cache
 				// and the list entry come from two separate downloads of the same picture.
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
 				File.WriteAllBytes(path, (www.texture as Texture2D).EncodeToPNG());
 			}
 			else
@@ -317,6 +318,7 @@ public class LoadData : MonoBehaviour
 				StartCoroutine(LoadRankingImageFromServer(i));
 				
 				
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
 				File.WriteAllBytes(path, (www.texture as Texture2D).EncodeToPNG());
 			}
 			else

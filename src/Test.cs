@@ -16,7 +16,7 @@ public class Test : MonoBehaviour
 		SocialManager.friendIds.Add("1000000002");
 		SocialManager.friendIds.Add("1000000003");
 		// Asks for up to 10 top friends; Succeeded is the callback and does nothing here.
-		SocialHelper.GetTopFriend(Succeeded, 10);
+		SocialHelper.GetTopFriend(new CallableAction(Succeeded), 10);
     }
 
     public virtual void Succeeded()
