@@ -155,7 +155,7 @@ public static class Scenes
         string[] tutorials = { "Score", "Combo", "Time", "Power", "Invite" };
         GameObject[] tutorPanels = tutorials.Select(t => Panel(t + "TutorPanel", ui)).ToArray();
         GameObject[][] tutorButtons = tutorials.Select((t, i) => buttons(tutorPanels[i], t == "Invite"
-            ? new[] { t + "CloseButton", t + "BackButton" } : new[] { t + "CloseButton", t + "NextButton", t + "BackButton" })).ToArray();
+            ? new[] { t + "TutorCloseButton", t + "TutorBackButton" } : new[] { t + "TutorCloseButton", t + "TutorNextButton", t + "TutorBackButton" })).ToArray();
         p.ScoreTutorPanel = tutorPanels[0]; p.ComboTutorPanel = tutorPanels[1]; p.TimeTutorPanel = tutorPanels[2];
         p.PowerTutorPanel = tutorPanels[3]; p.InviteTutorPanel = tutorPanels[4];
         b.ScorePanel = tutorButtons[0]; b.ComboPanel = tutorButtons[1]; b.TimePanel = tutorButtons[2];
@@ -300,7 +300,7 @@ public static class Scenes
         Label("StarText", p.StarPanel, "Out of energy: wait for it to refill");
         b.StarPanel = new[] { use("StarCloseButton", p.StarPanel) };
         p.NotConnectPanel = Panel("NotConnectPanel", ui);
-        Label("NotConnectText", p.NotConnectPanel, "No connection: your score was not sent");
+        Label("NotConnectText", p.NotConnectPanel, "No internet connection");
         b.NotConnectButton = new[] { use("NotConnectButton", p.NotConnectPanel) };
         p.NotRecordPanel = Panel("NotRecordPanel", ui);
         Label("NotRecordText", p.NotRecordPanel, "Your score was not recorded");

@@ -42,10 +42,7 @@ public class LoadData : MonoBehaviour
 				// Subtracting instead of zeroing keeps any overflow past the interval, so the next
 				// life isn't delayed by frame length.
 				countTimeOnUpdate -= timeToAddEnegy;
-				playerEnegy++;
-				// The clamp keeps energy at 5 or below even if it was raised elsewhere between
-				// frames.
-				if (playerEnegy >= 5) playerEnegy = 5;
+				IncreaseEnegy();
 			}
 		}
 		else
