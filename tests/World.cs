@@ -72,6 +72,27 @@ public abstract class World : IDisposable
         Assert.NotNull(GameObject.Find("PanelController"));
     }
 
+    protected void ToMenu()
+    {
+        LogIn();
+        Do("click TitleButton", "wait 1");
+    }
+
+    /// <summary>Play, then skip the before-start pages.</summary>
+    protected void StartRound()
+    {
+        Do("click PlayButton", "wait 1", "click SkipButton00", "wait 1");
+        Assert.False(Game.gameStatus.TimeUp);
+    }
+
+    protected string TouchLane(int lane)
+    {
+        return Do("touch " + (Screen.width / 2 + Scenes.laneX[lane - 1] * Scenes.pixelsPerUnit) + " 40");
+    }
+
+    /// <summary>The category (1 to 5) of the projector that a touch steers.</summary>
+    protected int FirstProjector() { return Game.projectorList[0].projectorObject.GetComponent<ProjectorFalling>().projectorIndex; }
+
     protected PanelController Panels { get { return GameObject.Find("PanelController").GetComponent<PanelController>(); } }
     protected LoadData LoadData { get { return GameObject.Find("LoadData").GetComponent<LoadData>(); } }
     protected GameManager Game { get { return Engine.Objects.Select(o => o.GetComponent<GameManager>()).First(g => g != null); } }

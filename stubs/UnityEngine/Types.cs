@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -324,7 +325,7 @@ namespace UnityEngine
     /// <summary>A real HTTP request, finished before the next frame; it fails while the device is offline.</summary>
     public class WWW
     {
-        static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static HttpClient client = new HttpClient();
         public string url, text = "", error;
         public byte[] bytes = new byte[0];
 
@@ -340,8 +341,9 @@ namespace UnityEngine
             }
             try
             {
-                HttpResponseMessage response = form == null ? client.GetAsync(url).Result
-                    : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
+                Task<HttpResponseMessage> request = form == null ? client.GetAsync(url) : client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                if (!request.Wait(TimeSpan.FromSeconds(2))) throw new TimeoutException("The request timed out");
+                HttpResponseMessage response = request.Result;
                 bytes = response.Content.ReadAsByteArrayAsync().Result;
                 text = System.Text.Encoding.UTF8.GetString(bytes);
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
