@@ -41,11 +41,11 @@ public class SpawnProjector : MonoBehaviour
             randomSpawn = UnityEngine.Random.Range(0, 100) % this.projector.Length;
             int randomType;
             randomType = new int();
-            // A pending bonus is used once and forces type 5, the bonus item. Otherwise the type
-            // is 0 to 3, which becomes a projectorIndex of 1 to 4.
+            // A pending bonus is used once and forces type 4, which becomes projectorIndex 5, the
+            // bonus item. Otherwise the type is 0 to 3, which becomes a projectorIndex of 1 to 4.
             if (this.loadData.playerGetBonus) {
                 this.loadData.playerGetBonus = false;
-                randomType = 5;
+                randomType = 4;
             } else {
                 randomType = UnityEngine.Random.Range(0, 100) % 4;
             }
