@@ -24,7 +24,6 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0) { }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 down { get { return new Vector3(0, -1, 0); } }
@@ -326,14 +325,13 @@ namespace UnityEngine
     public class WWW
     {
         static HttpClient client = new HttpClient();
-        public string url, text = "", error;
+        public string text = "", error;
         public byte[] bytes = new byte[0];
 
         public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 error = "Could not resolve host: no network";
