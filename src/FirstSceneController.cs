@@ -19,12 +19,10 @@ public class FirstSceneController : MonoBehaviour {
 	}
 
 	public void Login () {	
-		// Only the first call does anything, and isLogin is never cleared, so a later tap after
-		// the offline popup is ignored.
+		// Only the first call that starts a login does anything; the offline popup leaves the button free.
 		if (!isLogin) {
-			isLogin = true;
-			
 			if (Application.internetReachability != NetworkReachability.NotReachable) {
+				isLogin = true;
 				SocialHelper.Login(new CallableAction(loadData.LoginSucceeded));
 				
 				EnablePanelIndex(1);

@@ -42,6 +42,8 @@ public class LoginSceneTests : World
         Assert.Contains("[LoginPanel]", shown);
         Assert.DoesNotContain("[Popup]", Do("click ClosePopupButton", "show"));
         Assert.Null(GameObject.Find("PanelController"));
+        Do("online");
+        LogIn();
     }
 
     [Fact]
