@@ -109,7 +109,7 @@ public static class Scenes
         b.RankingButton = new[] { friendTab, worldTab, use("RankNextButton", p.MainMenuPanel), use("RankPrevButton", p.MainMenuPanel) };
         Sprite(b.RankingButton[2], "icon-nextlist-bp-0");
         controller.friendWorldLabel = Label("FriendWorldLabel", p.MainMenuPanel, "Friend");
-        controller.player = new PlayerEnegy { enegySprite = Enumerable.Range(1, 5).Select(i => Sprite(Obj("Energy" + i, p.MainMenuPanel), "power-1")).ToArray() };
+        controller.player = new PlayerEnegy { enegySprite = Enumerable.Range(1, 5).Select(i => Sprite(Obj("Energy" + i, p.MainMenuPanel), "power-0")).ToArray() };
         ranking.timeLable = Label("EnergyTimer", p.MainMenuPanel, "");
         GameObject rankList = Obj("RankList", p.MainMenuPanel);
         ranking.rankDragablePanel = rankList.AddComponent<UIDraggablePanel>();

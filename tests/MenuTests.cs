@@ -73,8 +73,10 @@ public class MenuTests : World
     [Fact]
     public void PlayWithNoEnergyOpensTheStarPopupAndSpendsNothing()
     {
+        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
+        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>0</enegy><lastTime>" + now + "</lastTime></PlayerProfile>");
         ToMenu();
-        LoadData.playerEnegy = 0;
+        Assert.DoesNotContain("(power-1)", Show());
         string shown = Do("click PlayButton", "wait 1", "show");
         Assert.Contains("[StarPanel]", shown);
         Assert.DoesNotContain("[BeforeStartPanel]", shown);
