@@ -157,6 +157,7 @@ public class SocialManager : MonoBehaviour
 			return false;
 		}
 		instance.requestCallback = callback;
+		FacebookManager.dialogCompletedWithUrlEvent += instance.RequestHandler;
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
 		dictionary.Add("message", message);
 		dictionary.Add("to", receiverId);
@@ -229,6 +230,7 @@ public class SocialManager : MonoBehaviour
 
 	private void RequestHandler(string data)
 	{
+		FacebookManager.dialogCompletedWithUrlEvent -= RequestHandler;
 		requestCallback.Call(new object[1] { data });
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Facebook plugin, a sign-in service (not the plugin): the person signed in
 // is the one of social.json whose id the host names, with the friends listed there. Every answer
-// comes on a later frame; dialogs and wall posts print what they show.
+// comes on a later frame; dialogs and wall posts print what they show, and a dialog answers with a URL.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +27,9 @@ namespace Prime31
         public static event Action<P31Error> loginFailedEvent;
         public static event Action reauthorizationSucceededEvent;
         public static event Action<P31Error> reauthorizationFailedEvent;
+        public static event Action<string> dialogCompletedWithUrlEvent;
+
+        internal static void DialogCompleted(string url) { dialogCompletedWithUrlEvent?.Invoke(url); }
 
         internal static void Answer(bool ok, bool login, string refusal)
         {
@@ -43,6 +46,7 @@ namespace Prime31
         public static string userId;
         public static bool refuseLogin, refusePublish;
         internal static bool sessionValid;
+        static int requests;
 
         public static void init(bool printDebug) { Debug.Log("Facebook init"); }
 
@@ -67,6 +71,8 @@ namespace Prime31
         public static void showDialog(string dialogType, Dictionary<string, string> parameters)
         {
             Debug.Log("Facebook " + dialogType + " dialog: " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)));
+            string result = dialogType == "apprequests" ? "request=" + (++requests) + "&to=" + Uri.EscapeDataString(parameters["to"]) : "post_id=" + userId + "_post";
+            Engine.Later(() => FacebookManager.DialogCompleted("fbconnect://success?" + result));
         }
     }
 

@@ -7,7 +7,8 @@ public class PublicCallsTests : World
     class Answer : Boo.Lang.ICallable
     {
         public object[] args;
-        public object Call(object[] args) { this.args = args; return null; }
+        public int calls;
+        public object Call(object[] args) { calls++; this.args = args; return null; }
     }
 
     static Answer Called(System.Action<Answer> call)
@@ -63,8 +64,13 @@ public class PublicCallsTests : World
         SocialManager.ShowShareDialog(7);
         Assert.Contains("Facebook feed dialog: link=https://brand.example/page", Log);
         Assert.Contains("I just got 7 score", Log);
-        SocialManager.SendRequest(Bob, "Come and play", new Answer());
+        Do("wait 0.1");
+        Answer requested = new Answer();
+        SocialManager.SendRequest(Bob, "Come and play", requested);
         Assert.Contains("Facebook apprequests dialog: message=Come and play, to=" + Bob, Log);
+        Do("wait 0.1");
+        Assert.Equal(1, requested.calls);
+        Assert.Contains("to=" + Bob, (string)requested.args[0]);
         Do("offline");
         Assert.False(SocialManager.PostAchievement(1));
     }
