@@ -219,9 +219,9 @@ public class PanelController : MonoBehaviour {
                     }
                 }
                 else if(rankingLoader.rankingMaxIndex < 9) {
-                    // With fewer than 9 pages, the end is reached when the current index equals or
-                    // passes the page count.
-                    if(rankingLoader.rankingCurrentIndex >= rankingLoader.rankingMaxIndex) {
+                    // With fewer than 9 pages, the end is reached on the last page, whose index is
+                    // the page count less one, as with the invite arrows.
+                    if(rankingLoader.rankingCurrentIndex >= rankingLoader.rankingMaxIndex-1) {
                         button.RankingButton[3].SetActiveRecursively(true);
                         button.RankingButton[2].SetActiveRecursively(false);
                     }
@@ -265,7 +265,7 @@ public class PanelController : MonoBehaviour {
                     }
                 }
                 else if(rankingLoader.worldRankingMaxIndex < 9) {
-                    if(rankingLoader.worldRankingCurrentIndex >= rankingLoader.worldRankingMaxIndex) {
+                    if(rankingLoader.worldRankingCurrentIndex >= rankingLoader.worldRankingMaxIndex-1) {
                         button.RankingButton[3].SetActiveRecursively(true);
                         button.RankingButton[2].SetActiveRecursively(false);
                     }

@@ -39,6 +39,7 @@ public class MenuTests : World
         string shown = Do("click RankNextButton", "wait 0.5", "show");
         Assert.Contains("RankList/Rank1/Rank: 11", shown);
         Assert.Contains("button RankPrevButton", shown);
+        Assert.DoesNotContain("button RankNextButton", shown);
         shown = Do("click RankPrevButton", "wait 0.5", "show");
         Assert.Contains("RankList/Rank1/Name: Maximiliana Wo...", shown);
         Assert.DoesNotContain("button RankPrevButton", shown);
@@ -46,6 +47,9 @@ public class MenuTests : World
         Assert.Contains("FriendWorldLabel: World", shown);
         Assert.Contains("WorldTab/Icon (mainmeru-worldvs-v2-bp-1)", shown);
         Assert.Equal(PanelController.ScorePage.World, Panels.nowScorePage);
+        shown = Do("click RankNextButton", "wait 0.5", "show");
+        Assert.Contains("button RankPrevButton", shown);
+        Assert.DoesNotContain("button RankNextButton", shown);
         Assert.Contains("FriendWorldLabel: Friend", Do("click FriendTab", "wait 0.5", "show"));
     }
 
