@@ -12,6 +12,13 @@ public class MenuTests : World
         foreach (string id in friends) Post("/leaderboard/submit", "fbid", id, "amount", id.Substring(8));
     }
 
+    /// <summary>Saves Alice's cloud profile with this energy, last saved the given seconds before the server's time.</summary>
+    static void SavedEnergy(int enegy, long secondsAgo)
+    {
+        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
+        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>" + enegy + "</enegy><lastTime>" + (now - secondsAgo) + "</lastTime></PlayerProfile>");
+    }
+
     [Fact]
     public void TitleOpensTheMenuWithTheFriendRanking()
     {
@@ -56,8 +63,7 @@ public class MenuTests : World
     [Fact]
     public void EnergyComesBackForTheTimeAwayAndWhileWaiting()
     {
-        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
-        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>3</enegy><lastTime>" + (now - 70) + "</lastTime></PlayerProfile>");
+        SavedEnergy(3, 70);
         ToMenu();
         Assert.Equal(4, LoadData.playerEnegy);
         Assert.Contains("<enegy>4</enegy>", Post("/storage/load", "fbid", Alice));
@@ -77,8 +83,7 @@ public class MenuTests : World
     [Fact]
     public void PlayWithNoEnergyOpensTheStarPopupAndSpendsNothing()
     {
-        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
-        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>0</enegy><lastTime>" + now + "</lastTime></PlayerProfile>");
+        SavedEnergy(0, 0);
         ToMenu();
         Assert.DoesNotContain("(power-1)", Show());
         string shown = Do("click PlayButton", "wait 1", "show");
