@@ -69,7 +69,9 @@ public class DataManager : MonoBehaviour
 
     public static void SaveProfile ()
     {
-        instance.StartCoroutine(instance.SaveToCloud());
+        // Only a profile that came from the cloud is saved, so a failed load cannot overwrite the stored one.
+        if (loadedFromCloud)
+            instance.StartCoroutine(instance.SaveToCloud());
     }
 
     public static void ResetProfile ()
@@ -79,7 +81,7 @@ public class DataManager : MonoBehaviour
 
     /// <summary>
     /// Sets loadProfileSucceed even when the server call fails. In that case the in-memory profile
-    /// is pushed to the server.
+    /// is pushed to the server only if it was loaded from there before.
     /// </summary>
     public virtual IEnumerator LoadFromCloud ()
     {
@@ -106,7 +108,7 @@ public class DataManager : MonoBehaviour
                 player.Init(profiles[0]);
             }
             loadedFromCloud = true;
-        } else {
+        } else if (loadedFromCloud) {
             StartCoroutine(SaveToCloud());
         }
         loadProfileSucceed = true;
@@ -125,7 +127,7 @@ public class DataManager : MonoBehaviour
         WWW w = new WWW(RuntimeServices.op_Addition(app.serverURL, "/storage/save"), form);
         yield return w;
         IDictionary result = Json.Deserialize(w.text) as IDictionary;
-        if (RuntimeServices.EqualityOperator(result["status"], "succeeded")) {
+        if (result != null && RuntimeServices.EqualityOperator(result["status"], "succeeded")) {
         }
     }
 

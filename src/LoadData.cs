@@ -73,7 +73,8 @@ public class LoadData : MonoBehaviour
 		yield return www;
 		
 		IDictionary result = MiniJSONDecode.Json.Deserialize(www.text) as IDictionary;
-		newTime = (int)RuntimeServices.UnboxInt32(result[("data")]);
+		// Without the server's time the saved one is kept, so no time away is counted.
+		newTime = result != null ? (int)RuntimeServices.UnboxInt32(result[("data")]) : DataManager.player.lastTime;
 		
 		// The server's clock is stored rather than the device's, so changing the device time has
 		// no effect on the refill.
@@ -180,7 +181,8 @@ public class LoadData : MonoBehaviour
 		yield return www;
 		
 		IDictionary result = MiniJSONDecode.Json.Deserialize(www.text) as IDictionary;
-		newTime = (int)RuntimeServices.UnboxInt32(result[("data")]);
+		// Without the server's time the saved one is kept, so no time away is counted.
+		newTime = result != null ? (int)RuntimeServices.UnboxInt32(result[("data")]) : DataManager.player.lastTime;
 		
 		int oldTime = DataManager.player.lastTime;
 		
@@ -357,7 +359,7 @@ public class LoadData : MonoBehaviour
 		
 		// The bonus is only set when data equals the string "true"; any other value, including a
 		// missing one, clears it.
-		if (RuntimeServices.EqualityOperator(result[("data")], "true"))
+		if (result != null && RuntimeServices.EqualityOperator(result[("data")], "true"))
 		{
 			playerGetBonus = true;
 		}

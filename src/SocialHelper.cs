@@ -103,8 +103,9 @@ public class SocialHelper : MonoBehaviour
 		url += api;
 		WWW www = new WWW(url, form);
 		yield return www;
-		IDictionary response = Json.Deserialize(www.text) as IDictionary;
-		IList data = response["data"] as IList;
+		// A failed request or an answer that is not JSON gives an empty list, so the callback still runs.
+		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
+		IList data = response["data"] as IList ?? new ArrayList();
 		IEnumerator enumerator = data.GetEnumerator();
 		try
 		{
@@ -162,8 +163,8 @@ public class SocialHelper : MonoBehaviour
 		url += api;
 		WWW www = new WWW(url, form);
 		yield return www;
-		IDictionary response = Json.Deserialize(www.text) as IDictionary;
-		IList data = response["data"] as IList;
+		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
+		IList data = response["data"] as IList ?? new ArrayList();
 		IEnumerator enumerator2 = data.GetEnumerator();
 		try
 		{
@@ -225,7 +226,8 @@ public class SocialHelper : MonoBehaviour
 		url += api;
 		WWW www = new WWW(url, form);
 		yield return www;
-		IDictionary response = Json.Deserialize(www.text) as IDictionary;
+		// A failed request or an answer that is not JSON has no status, so it is reported as a failure.
+		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
 		string status = (string)response["status"];
 		string data = (string)response["data"];
 		if (status == "succeeded")

@@ -47,6 +47,19 @@ public class LoginSceneTests : World
     }
 
     [Fact]
+    public void LogInWithTheServerDownStillLoadsTheGameAndKeepsTheStoredProfile()
+    {
+        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>3</enegy><lastTime>0</lastTime></PlayerProfile>");
+        server.Stop();
+        LogIn();
+        Assert.Empty(SocialHelper.topFriend);
+        server.Start();
+        Do("wait 61");
+        Assert.Equal(1, LoadData.playerEnegy);
+        Assert.Contains("<enegy>3</enegy>", Post("/storage/load", "fbid", Alice));
+    }
+
+    [Fact]
     public void RefusedLoginNeverReachesTheGameScene()
     {
         Prime31.FacebookAndroid.refuseLogin = true;

@@ -42,6 +42,13 @@ public class PublicCallsTests : World
         SocialHelper.GetGift(new Answer());
         Do("wait 0.1");
         Assert.Empty(SocialHelper.gift);
+
+        Do("offline");
+        Answer failed = Called(a => SocialHelper.GetGift(a));
+        Answer refused = Called(a => SocialHelper.SendGift(a, Carol));
+        Do("wait 0.1");
+        Assert.NotNull(failed.args);
+        Assert.Equal(new object[] { false, 0 }, refused.args);
     }
 
     [Fact]

@@ -19,7 +19,7 @@ public abstract class World : IDisposable
 {
     protected const string Alice = "1000000001", Bob = "1000000002", Carol = "1000000003";
     static readonly HttpClient client = new HttpClient();
-    readonly GameServer server = new GameServer("http://127.0.0.1:18080/");
+    protected readonly GameServer server = new GameServer("http://127.0.0.1:18080/");
     readonly string dataPath = Path.Combine(Path.GetTempPath(), "projector-test-" + Guid.NewGuid());
     readonly StringBuilder log = new StringBuilder();
     static readonly List<(FieldInfo, object)> initial = new[] { typeof(DataManager), typeof(Engine) }.SelectMany(t => t.Assembly.GetTypes())
