@@ -51,7 +51,7 @@ public class MoveClickBTScript : MonoBehaviour
 			switch(index){
 				
 				case 1: 
-					((Component)this).transform.localPosition = move2Pos;
+					((Component)this).transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,((Component)this).transform.localPosition.z );
 				
 					goToRight = true;
 					
@@ -65,9 +65,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 2:
 				
 					if(goToRight){	
-						((Component)this).transform.localPosition = move3Pos;
+						((Component)this).transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,((Component)this).transform.localPosition.z );
 					}else{
-						((Component)this).transform.localPosition = move1Pos;
+						((Component)this).transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,((Component)this).transform.localPosition.z );
 					}
 					
 					lastIndex = index ;					
@@ -79,9 +79,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 3:
 			
 					if(goToRight){	
-						((Component)this).transform.localPosition = move4Pos;
+						((Component)this).transform.localPosition = new Vector3( move4Pos.x , move4Pos.y ,((Component)this).transform.localPosition.z );
 					}else{
-						((Component)this).transform.localPosition = move2Pos;
+						((Component)this).transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,((Component)this).transform.localPosition.z );
 					}
 					
 					lastIndex = index ;					
@@ -92,7 +92,7 @@ public class MoveClickBTScript : MonoBehaviour
 					
 				case 4:
 					
-					((Component)this).transform.localPosition = move3Pos;
+					((Component)this).transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,((Component)this).transform.localPosition.z );
 					goToRight = false;
 					
 					lastIndex = index ;					

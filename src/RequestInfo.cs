@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class RequestInfo : MonoBehaviour
+public class RequestInfo
 {
 	public object id;
 

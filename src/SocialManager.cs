@@ -147,7 +147,7 @@ public class SocialManager : MonoBehaviour
 		dictionary.Add("description", instance.message);
 		Dictionary<string, string> data = dictionary;
 		FacebookAndroid.showDialog("feed", data);
-		return false;
+		return true;
 	}
 
 	public static bool SendRequest(string receiverId, string message, Boo.Lang.ICallable callback)
@@ -163,7 +163,7 @@ public class SocialManager : MonoBehaviour
 		dictionary.Add("to", receiverId);
 		Dictionary<string, string> data = dictionary;
 		FacebookAndroid.showDialog("apprequests", data);
-		return false;
+		return true;
 	}
 
 	public static void PurchaseItem(string itemId, Boo.Lang.ICallable succeededCallback, Boo.Lang.ICallable failedCallback)
