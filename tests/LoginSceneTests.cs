@@ -49,7 +49,7 @@ public class LoginSceneTests : World
     [Fact]
     public void LogInWithTheServerDownStillLoadsTheGameAndKeepsTheStoredProfile()
     {
-        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>3</enegy><lastTime>0</lastTime></PlayerProfile>");
+        SavedEnergy(3, 0);
         server.Stop();
         LogIn();
         Assert.Empty(SocialHelper.topFriend);

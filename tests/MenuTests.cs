@@ -12,13 +12,6 @@ public class MenuTests : World
         foreach (string id in friends) Post("/leaderboard/submit", "fbid", id, "amount", id.Substring(8));
     }
 
-    /// <summary>Saves Alice's cloud profile with this energy, last saved the given seconds before the server's time.</summary>
-    static void SavedEnergy(int enegy, long secondsAgo)
-    {
-        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
-        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>" + enegy + "</enegy><lastTime>" + (now - secondsAgo) + "</lastTime></PlayerProfile>");
-    }
-
     [Fact]
     public void TitleOpensTheMenuWithTheFriendRanking()
     {

@@ -60,6 +60,13 @@ public abstract class World : IDisposable
         return client.PostAsync("http://127.0.0.1:18080" + path, form).Result.Content.ReadAsStringAsync().Result;
     }
 
+    /// <summary>Saves Alice's cloud profile with this energy, last saved the given seconds before the server's time.</summary>
+    protected static void SavedEnergy(int enegy, long secondsAgo)
+    {
+        long now = long.Parse(Post("/util/timestamp").Split(':')[2].TrimEnd('}'));
+        Post("/storage/save", "fbid", Alice, "data", "<PlayerProfile><enegy>" + enegy + "</enegy><lastTime>" + (now - secondsAgo) + "</lastTime></PlayerProfile>");
+    }
+
     protected static void Players(params string[] ids)
     {
         foreach (string id in ids) Post("/user/add", "fbid", id);
