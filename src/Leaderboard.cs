@@ -27,22 +27,9 @@ public class Leaderboard : MonoBehaviour
 		form.AddField("limit", limit);
 		if (friends != null)
 		{
-			IEnumerator enumerator = friends.GetEnumerator();
-			try
+			foreach (string friend in friends)
 			{
-				while (enumerator.MoveNext())
-				{
-					string friend = (string)enumerator.Current;
-					form.AddField("fbid[]", friend);
-				}
-			}
-			finally
-			{
-				IDisposable disposable = enumerator as IDisposable;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
+				form.AddField("fbid[]", friend);
 			}
 		}
 		WWW w = new WWW(webURL + "/getscore", form);
@@ -55,24 +42,11 @@ public class Leaderboard : MonoBehaviour
 		{
 			IDictionary result = Json.Deserialize(w.text) as IDictionary;
 			IList rows = result["data"] as IList;
-			IEnumerator enumerator2 = rows.GetEnumerator();
-			try
+			foreach (IDictionary row in rows)
 			{
-				while (enumerator2.MoveNext())
-				{
-					IDictionary row = (IDictionary)enumerator2.Current;
-					ids.Add((string)row["fbid"]);
-					names.Add((string)row["name"]);
-					scores.Add((string)row["score"]);
-				}
-			}
-			finally
-			{
-				IDisposable disposable2 = enumerator2 as IDisposable;
-				if (disposable2 != null)
-				{
-					disposable2.Dispose();
-				}
+				ids.Add((string)row["fbid"]);
+				names.Add((string)row["name"]);
+				scores.Add((string)row["score"]);
 			}
 		}
 		callback.Call(new object[0]);

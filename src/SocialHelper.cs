@@ -106,25 +106,12 @@ public class SocialHelper : MonoBehaviour
 		// A failed request or an answer that is not JSON gives an empty list, so the callback still runs.
 		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
 		IList data = response["data"] as IList ?? new ArrayList();
-		IEnumerator enumerator = data.GetEnumerator();
-		try
+		foreach (IDictionary row in data)
 		{
-			while (enumerator.MoveNext())
-			{
-				IDictionary row = (IDictionary)enumerator.Current;
-				RequestInfo request = new RequestInfo();
-				request.id = row["id"] as string;
-				request.sender = row["sender"] as string;
-				requestList.Add(request);
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			RequestInfo request = new RequestInfo();
+			request.id = row["id"] as string;
+			request.sender = row["sender"] as string;
+			requestList.Add(request);
 		}
 		callback.Call(new object[0]);
 	}
@@ -139,22 +126,9 @@ public class SocialHelper : MonoBehaviour
 		form.AddField("limit", limit);
 		if (friendFilter)
 		{
-			IEnumerator enumerator = SocialManager.friendIds.GetEnumerator();
-			try
+			foreach (string friendId in SocialManager.friendIds)
 			{
-				while (enumerator.MoveNext())
-				{
-					string friendId = (string)enumerator.Current;
-					form.AddField("friends[]", friendId);
-				}
-			}
-			finally
-			{
-				IDisposable disposable = enumerator as IDisposable;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
+				form.AddField("friends[]", friendId);
 			}
 			form.AddField("friends[]", SocialManager.meId);
 		}
@@ -165,31 +139,18 @@ public class SocialHelper : MonoBehaviour
 		yield return www;
 		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
 		IList data = response["data"] as IList ?? new ArrayList();
-		IEnumerator enumerator2 = data.GetEnumerator();
-		try
+		foreach (IDictionary row in data)
 		{
-			while (enumerator2.MoveNext())
+			UserInfo user = new UserInfo();
+			user.id = row["id"] as string;
+			if (row["id"] == null)
 			{
-				IDictionary row = (IDictionary)enumerator2.Current;
-				UserInfo user = new UserInfo();
-				user.id = row["id"] as string;
-				if (row["id"] == null)
-				{
-					user.id = row["uid"] as string;
-				}
-				user.firstName = row["first_name"] as string;
-				user.lastName = row["last_name"] as string;
-				user.score = row["amount"] as string;
-				userList.Add(user);
+				user.id = row["uid"] as string;
 			}
-		}
-		finally
-		{
-			IDisposable disposable2 = enumerator2 as IDisposable;
-			if (disposable2 != null)
-			{
-				disposable2.Dispose();
-			}
+			user.firstName = row["first_name"] as string;
+			user.lastName = row["last_name"] as string;
+			user.score = row["amount"] as string;
+			userList.Add(user);
 		}
 		callback.Call(new object[0]);
 	}

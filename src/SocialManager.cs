@@ -205,23 +205,10 @@ public class SocialManager : MonoBehaviour
 		friendNames.Clear();
 		IDictionary response = MiniJSONDecode.Json.Deserialize(data.ToString()) as IDictionary;
 		IList list = response["data"] as IList;
-		IEnumerator enumerator = list.GetEnumerator();
-		try
+		foreach (IDictionary friend in list)
 		{
-			while (enumerator.MoveNext())
-			{
-				IDictionary dictionary = (IDictionary)enumerator.Current;
-				friendIds.Add(dictionary["id"]);
-				friendNames.Add(dictionary["name"]);
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			friendIds.Add(friend["id"]);
+			friendNames.Add(friend["name"]);
 		}
 		DataManager.fbId = meId;
 		meAndFriendCallback.Call(new object[0]);

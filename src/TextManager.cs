@@ -17,34 +17,20 @@ public class TextManager : MonoBehaviour
 
 	public static void Init()
 	{
-		string[] array = textFiles;
-		foreach (string text in array)
+		foreach (string textFile in textFiles)
 		{
 			LocalizeData localizeData = new LocalizeData();
-			TextAsset textAsset = UnityEngine.Resources.Load("Text/" + text) as TextAsset;
+			TextAsset textAsset = UnityEngine.Resources.Load("Text/" + textFile) as TextAsset;
 			localizeData.Init(textAsset.text);
-			IEnumerator enumerator = localizeData.textList.GetEnumerator();
-			try
+			foreach (Text text in localizeData.textList)
 			{
-				while (enumerator.MoveNext())
+				try
 				{
-					Text text2 = (Text)enumerator.Current;
-					try
-					{
-						allText.Add(text2.ID, text2);
-					}
-					catch (Exception)
-					{
-						UnityEngine.Debug.Log("TextManager: Init: Duplicate key");
-					}
+					allText.Add(text.ID, text);
 				}
-			}
-			finally
-			{
-				IDisposable disposable = enumerator as IDisposable;
-				if (disposable != null)
+				catch (Exception)
 				{
-					disposable.Dispose();
+					UnityEngine.Debug.Log("TextManager: Init: Duplicate key");
 				}
 			}
 		}
@@ -53,12 +39,11 @@ public class TextManager : MonoBehaviour
 	public static string GetText(string id)
 	{
 		string result = null;
-		string text = currentLang;
-		if (text == "EN")
+		if (currentLang == "EN")
 		{
 			result = allText[id].EN;
 		}
-		else if (text == "TH")
+		else if (currentLang == "TH")
 		{
 			result = allText[id].TH;
 		}
