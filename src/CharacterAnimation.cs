@@ -19,7 +19,7 @@ public class CharacterAnimation : MonoBehaviour
 	
 	// Use this for initialization
 	void Start () {
-		anim = ((GameObject)gameObject).GetComponent<SpriteAnimator>();
+		anim = gameObject.GetComponent<SpriteAnimator>();
 
 		IdleAnim();
 		

@@ -160,7 +160,7 @@ public class DataManager : MonoBehaviour
         } else {
             string noExtensionFileName;
             TextAsset mapData;
-            noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf(".")) as string;
+            noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
             mapData = Resources.Load("Template/" + noExtensionFileName) as TextAsset;
             text = mapData.text;
         }
@@ -171,7 +171,7 @@ public class DataManager : MonoBehaviour
     {
         string noExtensionFileName;
         TextAsset mapData;
-        noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf(".")) as string;
+        noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
         mapData = Resources.Load("Config/" + noExtensionFileName) as TextAsset;
         return mapData.text;
     }

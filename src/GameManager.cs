@@ -184,8 +184,8 @@ public class GameManager : MonoBehaviour
 					characterObject[i].GetComponent< CharacterAnimation >().TimeoutAnim();
 				}	
 				
-				if(((GameObject)gameObject).GetComponent< AudioSource >().isPlaying == false){
-					SoundController.PlaySound(beforeTimeOutSound,((GameObject)gameObject).GetComponent< AudioSource >());				
+				if(gameObject.GetComponent< AudioSource >().isPlaying == false){
+					SoundController.PlaySound(beforeTimeOutSound,gameObject.GetComponent< AudioSource >());				
 				}
 				
 			}
@@ -267,7 +267,7 @@ public class GameManager : MonoBehaviour
 
 	public void Skip()
 	{
-		SoundController.PlaySound(timeOutSound,((GameObject)gameObject).GetComponent< AudioSource >());	
+		SoundController.PlaySound(timeOutSound,gameObject.GetComponent< AudioSource >());	
 		panelController.ChangeUI(2, 9);
         
         showBeforeResultObj.SetActiveRecursively(false);

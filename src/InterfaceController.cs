@@ -79,8 +79,8 @@ public class InterfaceController : MonoBehaviour {
 		// seconds becomes 62, which reads "01:02".
 		timer = Mathf.CeilToInt(gameManager.gameTimer);
 		
-		minTimer = (int)timer / 60;
-		secondTimer = (int)timer % 60;
+		minTimer = timer / 60;
+		secondTimer = timer % 60;
 		
 		timeBarUIFillSprite.fillAmount = gameManager.nowGametimer;
 		timerLabelUI.text = string.Format("{0:00}:{1:00}", minTimer, secondTimer);		

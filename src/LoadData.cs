@@ -74,7 +74,7 @@ public class LoadData : MonoBehaviour
 		
 		IDictionary result = MiniJSONDecode.Json.Deserialize(www.text) as IDictionary;
 		// Without the server's time the saved one is kept, so no time away is counted.
-		newTime = result != null ? (int)RuntimeServices.UnboxInt32(result[("data")]) : DataManager.player.lastTime;
+		newTime = result != null ? RuntimeServices.UnboxInt32(result["data"]) : DataManager.player.lastTime;
 		
 		// The server's clock is stored rather than the device's, so changing the device time has
 		// no effect on the refill.
@@ -182,7 +182,7 @@ public class LoadData : MonoBehaviour
 		
 		IDictionary result = MiniJSONDecode.Json.Deserialize(www.text) as IDictionary;
 		// Without the server's time the saved one is kept, so no time away is counted.
-		newTime = result != null ? (int)RuntimeServices.UnboxInt32(result[("data")]) : DataManager.player.lastTime;
+		newTime = result != null ? RuntimeServices.UnboxInt32(result["data"]) : DataManager.player.lastTime;
 		
 		int oldTime = DataManager.player.lastTime;
 		
@@ -230,12 +230,12 @@ public class LoadData : MonoBehaviour
 		profilePicture = new ArrayList();
 		profilePictureId = new List<String>();
 		
-		profilePicture.Add((facebookBlank as Texture2D));
+		profilePicture.Add(facebookBlank);
 		profilePictureId.Add(SocialManager.meId);
 		
 		for (int i = 0; i < SocialManager.friendIds.Count; i++)
 		{
-			profilePicture.Add(facebookBlank as Texture2D);
+			profilePicture.Add(facebookBlank);
 			profilePictureId.Add(((string)(RuntimeServices.Coerce(SocialManager.friendIds[i], typeof(string)))));
 		}
 		
@@ -265,7 +265,7 @@ public class LoadData : MonoBehaviour
 				// The file is written after LoadImageFormServer(i) has been started, so the cache
 				// and the list entry come from two separate downloads of the same picture.
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				File.WriteAllBytes(path, (www.texture as Texture2D).EncodeToPNG());
+				File.WriteAllBytes(path, www.texture.EncodeToPNG());
 			}
 			else
 			{
@@ -293,7 +293,7 @@ public class LoadData : MonoBehaviour
 		
 		for (int i = 0; i < SocialHelper.topWorld.Count; i++)
 		{
-			profileRankPicture.Add(facebookBlank as Texture2D);
+			profileRankPicture.Add(facebookBlank);
 			profileRankPictureId.Add(((string)(RuntimeServices.Coerce(SocialHelper.topWorld[i].id, typeof(string)))));
 		}
 		
@@ -318,7 +318,7 @@ public class LoadData : MonoBehaviour
 				
 				
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				File.WriteAllBytes(path, (www.texture as Texture2D).EncodeToPNG());
+				File.WriteAllBytes(path, www.texture.EncodeToPNG());
 			}
 			else
 			{
@@ -359,7 +359,7 @@ public class LoadData : MonoBehaviour
 		
 		// The bonus is only set when data equals the string "true"; any other value, including a
 		// missing one, clears it.
-		if (result != null && RuntimeServices.EqualityOperator(result[("data")], "true"))
+		if (result != null && RuntimeServices.EqualityOperator(result["data"], "true"))
 		{
 			playerGetBonus = true;
 		}

@@ -24,7 +24,7 @@ public class MoveClickBTScript : MonoBehaviour
 	/// Snaps to the first position; the cycle then runs 1 to 4 and back to 1 one step per second.
 	/// </summary>
 	public void StartTween (){
-		((Component)this).transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,((Component)this).transform.localPosition.z );
+		transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,transform.localPosition.z );
 		index = 1;
 		lastIndex = 0 ;
 		goToRight = true;
@@ -51,7 +51,7 @@ public class MoveClickBTScript : MonoBehaviour
 			switch(index){
 				
 				case 1: 
-					((Component)this).transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,((Component)this).transform.localPosition.z );
+					transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,transform.localPosition.z );
 				
 					goToRight = true;
 					
@@ -65,9 +65,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 2:
 				
 					if(goToRight){	
-						((Component)this).transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,((Component)this).transform.localPosition.z );
+						transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,transform.localPosition.z );
 					}else{
-						((Component)this).transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,((Component)this).transform.localPosition.z );
+						transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,transform.localPosition.z );
 					}
 					
 					lastIndex = index ;					
@@ -79,9 +79,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 3:
 			
 					if(goToRight){	
-						((Component)this).transform.localPosition = new Vector3( move4Pos.x , move4Pos.y ,((Component)this).transform.localPosition.z );
+						transform.localPosition = new Vector3( move4Pos.x , move4Pos.y ,transform.localPosition.z );
 					}else{
-						((Component)this).transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,((Component)this).transform.localPosition.z );
+						transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,transform.localPosition.z );
 					}
 					
 					lastIndex = index ;					
@@ -92,7 +92,7 @@ public class MoveClickBTScript : MonoBehaviour
 					
 				case 4:
 					
-					((Component)this).transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,((Component)this).transform.localPosition.z );
+					transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,transform.localPosition.z );
 					goToRight = false;
 					
 					lastIndex = index ;					

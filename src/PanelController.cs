@@ -299,9 +299,9 @@ public class PanelController : MonoBehaviour {
 
                 // Page counts are taken again here so the menu opens with fresh counts. This
                 // matters because the social lists may have filled after the first Update pass.
-                rankingLoader.maxIndex = Mathf.CeilToInt(SocialHelper.invite.Count*1f/((float)rankingLoader.profilePerPage)*1f);
-                rankingLoader.rankingMaxIndex = Mathf.CeilToInt(SocialHelper.topFriend.Count*1f/((float)rankingLoader.profilePerPage)*1f);
-                rankingLoader.worldRankingMaxIndex = Mathf.CeilToInt(SocialHelper.topWorld.Count*1f/((float)rankingLoader.profilePerPage)*1f);
+                rankingLoader.maxIndex = Mathf.CeilToInt(SocialHelper.invite.Count*1f/rankingLoader.profilePerPage);
+                rankingLoader.rankingMaxIndex = Mathf.CeilToInt(SocialHelper.topFriend.Count*1f/rankingLoader.profilePerPage);
+                rankingLoader.worldRankingMaxIndex = Mathf.CeilToInt(SocialHelper.topWorld.Count*1f/rankingLoader.profilePerPage);
                 Fade.alphaFade = 1;
                 ChangeUI((int)MainPage.MenuPage,0);
 				// -1 is the argument used whenever a ranking or invite list is opened fresh. 0 and

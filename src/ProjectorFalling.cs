@@ -34,7 +34,7 @@ public class ProjectorFalling : MonoBehaviour
 
     public virtual void Awake ()
     {
-        this.gameManager = (GameManager) ((GameManager) GameObject.Find("GameManager").GetComponent(typeof(GameManager)));
+        this.gameManager = (GameManager) GameObject.Find("GameManager").GetComponent(typeof(GameManager));
         // Registers this item with the game manager; each destroy path below removes entry 0, so
         // the list is treated as a queue in spawn order.
         this.gameManager.projectorList.Add(new ProjectorList(gameObject, ((ProjectorFalling) gameObject.GetComponent(typeof(ProjectorFalling))).projectorIndex));
@@ -42,23 +42,23 @@ public class ProjectorFalling : MonoBehaviour
 
     public virtual void Start ()
     {
-        this.selectSource = (AudioSource) ((AudioSource) GameObject.Find("SoundSource").GetComponent(typeof(AudioSource)));
-        this.interfaceController = (InterfaceController) ((InterfaceController) GameObject.Find("Game Controller").GetComponent(typeof(InterfaceController)));
+        this.selectSource = (AudioSource) GameObject.Find("SoundSource").GetComponent(typeof(AudioSource));
+        this.interfaceController = (InterfaceController) GameObject.Find("Game Controller").GetComponent(typeof(InterfaceController));
         this.fallingDown = true;
         // Index 1 to 4 picks a random texture from that category; 5 is the bonus item.
         // Range(0,100) % Length is not exactly uniform unless Length divides 100, e.g. 3 textures
         // give index 0 on 34 of 100 draws.
         if (this.projectorIndex == 1) {
-            this.gameObject.renderer.material.mainTexture = (Texture) this.projectorBusiness[UnityEngine.Random.Range(0, 100) % this.projectorBusiness.Length];
+            this.gameObject.renderer.material.mainTexture = this.projectorBusiness[UnityEngine.Random.Range(0, 100) % this.projectorBusiness.Length];
         } else if (this.projectorIndex == 2) {
-            this.gameObject.renderer.material.mainTexture = (Texture) this.projectorEducation[UnityEngine.Random.Range(0, 100) % this.projectorEducation.Length];
+            this.gameObject.renderer.material.mainTexture = this.projectorEducation[UnityEngine.Random.Range(0, 100) % this.projectorEducation.Length];
         } else if (this.projectorIndex == 3) {
-            this.gameObject.renderer.material.mainTexture = (Texture) this.projectorHome[UnityEngine.Random.Range(0, 100) % this.projectorHome.Length];
+            this.gameObject.renderer.material.mainTexture = this.projectorHome[UnityEngine.Random.Range(0, 100) % this.projectorHome.Length];
         } else if (this.projectorIndex == 4) {
-            this.gameObject.renderer.material.mainTexture = (Texture) this.projectorLarge[UnityEngine.Random.Range(0, 100) % this.projectorLarge.Length];
+            this.gameObject.renderer.material.mainTexture = this.projectorLarge[UnityEngine.Random.Range(0, 100) % this.projectorLarge.Length];
         } else if (this.projectorIndex == 5) {
             Debug.Log("Bonus");
-            this.gameObject.renderer.material.mainTexture = (Texture) this.projectorBonus;
+            this.gameObject.renderer.material.mainTexture = this.projectorBonus;
         }
 
     }
@@ -151,11 +151,11 @@ public class ProjectorFalling : MonoBehaviour
     /// </summary>
     public virtual void OnTriggerEnter ( Collider hit )
     {
-        if (((Component) hit.collider).tag == "StandPoint") {
+        if (hit.collider.tag == "StandPoint") {
             int characterIndex;
             // Floor indexes are one-based, so subtract 1 to index characterObject.
-            characterIndex = ((StandingFloor) ((Component) hit.collider).GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() - 1;
-            if (((StandingFloor) ((Component) hit.collider).GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() == CheckProjectorIndex()) {
+            characterIndex = ((StandingFloor) hit.collider.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() - 1;
+            if (((StandingFloor) hit.collider.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() == CheckProjectorIndex()) {
                 this.gameManager.gameStatus.playerScore += this.gameManager.totalPlayerScoreNow;
                 this.gameManager.comboTimer = this.gameManager.gameStatus.comboTime;
                 this.gameManager.comboCount++;

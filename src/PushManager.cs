@@ -29,10 +29,10 @@ public class PushManager : MonoBehaviour
         AndroidJavaClass unityPlayer;
         AndroidJavaObject currentActivity;
         unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        currentActivity = ((AndroidJavaObject) unityPlayer).GetStatic<AndroidJavaObject>("currentActivity");
+        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         pushActivity = new AndroidJavaClass("th.co.dralano.push.MainActivity");
-        ((AndroidJavaObject) pushActivity).SetStatic("gameObjectName", instance.gameObject.name);
-        ((AndroidJavaObject) pushActivity).CallStatic("enablePush", currentActivity);
+        pushActivity.SetStatic("gameObjectName", instance.gameObject.name);
+        pushActivity.CallStatic("enablePush", currentActivity);
     }
 
     private void OnRegistered ( string apid )

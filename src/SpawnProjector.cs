@@ -22,8 +22,8 @@ public class SpawnProjector : MonoBehaviour
 
     public virtual void Start ()
     {
-        this.gameManager = (GameManager) ((GameManager) GameObject.Find("GameManager").GetComponent(typeof(GameManager)));
-        this.loadData = (LoadData) ((LoadData) GameObject.Find("LoadData").GetComponent(typeof(LoadData)));
+        this.gameManager = (GameManager) GameObject.Find("GameManager").GetComponent(typeof(GameManager));
+        this.loadData = (LoadData) GameObject.Find("LoadData").GetComponent(typeof(LoadData));
     }
 
     public virtual void Update ()

@@ -33,13 +33,13 @@ public class StandingFloor : MonoBehaviour
 		winkTowerObj.SetActiveRecursively(false);
 		characterObj.transform.localPosition = new Vector3(characterObj.transform.localPosition.x, characterObj.transform.localPosition.y, startPosZ);
 
-		((Component)this).renderer.enabled = true;
+		renderer.enabled = true;
 	}
 	
 	public void DisableWinkTowerObj(){
 		winkTowerObj.SetActiveRecursively(false);		
 		characterObj.transform.localPosition = new Vector3(characterObj.transform.localPosition.x, characterObj.transform.localPosition.y, startPosZ);
-		((Component)this).renderer.enabled = true;
+		renderer.enabled = true;
 	}
 	
 	
@@ -48,7 +48,7 @@ public class StandingFloor : MonoBehaviour
 	/// DisableWinkTowerObj puts all three back.
 	/// </summary>
 	public void StartWinkTower(){
-		((Component)this).renderer.enabled = false;		
+		renderer.enabled = false;		
 		winkTowerObj.SetActiveRecursively(true);
 		characterObj.transform.localPosition = new Vector3(characterObj.transform.localPosition.x, characterObj.transform.localPosition.y, endPosZ);
 		
