@@ -36,8 +36,7 @@ public class AppConfig
 	public virtual void UpdateForType(Type type, AppConfig source, AppConfig destination)
 	{
 		FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			fieldInfo.SetValue(destination, fieldInfo.GetValue(source));
 		}

@@ -56,9 +56,7 @@ public class DataManager : MonoBehaviour
 
     public static void LoadConfig ()
     {
-        string doc;
-        doc = null;
-        doc = instance.ReadConfig("appconfig.xml");
+        string doc = instance.ReadConfig("appconfig.xml");
         app.Init(doc);
     }
 
@@ -89,7 +87,7 @@ public class DataManager : MonoBehaviour
         form.AddField("app_key", app.appKey);
         form.AddField("app_secret", app.appSecret);
         form.AddField("fbid", fbId);
-        WWW w = new WWW(RuntimeServices.op_Addition(app.serverURL, "/storage/load"), form);
+        WWW w = new WWW(app.serverURL + "/storage/load", form);
         yield return w;
         string xml = null;
         IDictionary result = Json.Deserialize(w.text) as IDictionary;
@@ -120,11 +118,10 @@ public class DataManager : MonoBehaviour
         form.AddField("app_key", app.appKey);
         form.AddField("app_secret", app.appSecret);
         form.AddField("fbid", fbId);
-        string data = string.Empty;
         // Appends the separator after the profile so the load step can split it back out.
-        data = RuntimeServices.op_Addition(data,  player.GetXML() + instance.profileSeparator);
+        string data = player.GetXML() + instance.profileSeparator;
         form.AddField("data", data);
-        WWW w = new WWW(RuntimeServices.op_Addition(app.serverURL, "/storage/save"), form);
+        WWW w = new WWW(app.serverURL + "/storage/save", form);
         yield return w;
         IDictionary result = Json.Deserialize(w.text) as IDictionary;
         if (result != null && RuntimeServices.EqualityOperator(result["status"], "succeeded")) {
@@ -137,7 +134,7 @@ public class DataManager : MonoBehaviour
         form.AddField("app_key", app.appKey);
         form.AddField("app_secret", app.appSecret);
         form.AddField("fbid", fbId);
-        WWW w = new WWW(RuntimeServices.op_Addition(app.serverURL, "/storage/remove"), form);
+        WWW w = new WWW(app.serverURL + "/storage/remove", form);
         yield return w;
         // After the remote copy is removed, the in-memory profile is saved again.
         StartCoroutine(SaveToCloud());
@@ -151,17 +148,12 @@ public class DataManager : MonoBehaviour
     {
         string text;
         if (File.Exists(Path.Combine(this.dataPath, fileName))) {
-            StreamReader sr;
-            string content;
-            sr = new StreamReader(Path.Combine(this.dataPath, fileName));
-            content = sr.ReadToEnd();
+            StreamReader sr = new StreamReader(Path.Combine(this.dataPath, fileName));
+            text = sr.ReadToEnd();
             sr.Close();
-            text = content;
         } else {
-            string noExtensionFileName;
-            TextAsset mapData;
-            noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
-            mapData = Resources.Load("Template/" + noExtensionFileName) as TextAsset;
+            string noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
+            TextAsset mapData = Resources.Load("Template/" + noExtensionFileName) as TextAsset;
             text = mapData.text;
         }
         return text;
@@ -169,10 +161,8 @@ public class DataManager : MonoBehaviour
 
     private string ReadConfig ( string fileName )
     {
-        string noExtensionFileName;
-        TextAsset mapData;
-        noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
-        mapData = Resources.Load("Config/" + noExtensionFileName) as TextAsset;
+        string noExtensionFileName = fileName.Substring(0, fileName.LastIndexOf("."));
+        TextAsset mapData = Resources.Load("Config/" + noExtensionFileName) as TextAsset;
         return mapData.text;
     }
 }

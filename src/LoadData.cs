@@ -64,10 +64,7 @@ public class LoadData : MonoBehaviour
 	public virtual System.Collections.IEnumerator SubmitData()
 	{
 
-		string url = null;
-		
-		url = DataManager.app.serverURL;
-		url = RuntimeServices.op_Addition(url, "/util/timestamp");
+		string url = DataManager.app.serverURL + "/util/timestamp";
 		
 		WWW www = new WWW(url);
 		yield return www;
@@ -114,10 +111,7 @@ public class LoadData : MonoBehaviour
 		form.AddField("fbid", DataManager.fbId);
 		form.AddField("amount", score);
 		
-		string url = null;
-		
-		url = DataManager.app.serverURL;
-		url = RuntimeServices.op_Addition(url, "/leaderboard/submit");
+		string url = DataManager.app.serverURL + "/leaderboard/submit";
 		
 		WWW www = new WWW(url, form);
 		yield return www;
@@ -172,10 +166,7 @@ public class LoadData : MonoBehaviour
 	//	หาค่าเวลาเพื่อ ดูว่าพลังชีวิตได้เพิ่มหรือยัง
 	private System.Collections.IEnumerator GetTime()
 	{
-		string url = null;
-		
-		url = DataManager.app.serverURL;
-		url = RuntimeServices.op_Addition(url, "/util/timestamp");
+		string url = DataManager.app.serverURL + "/util/timestamp";
 		
 		WWW www = new WWW(url);
 		yield return www;
@@ -215,9 +206,7 @@ public class LoadData : MonoBehaviour
 	//	หลังเชิญเพื่อนเสร็จ
 	private void ResetPanel()
 	{
-		GameObject targetInvitePanel = null;
-		
-		targetInvitePanel = GameObject.Find(targetResetPanelName);
+		GameObject targetInvitePanel = GameObject.Find(targetResetPanelName);
 		// The argument -1 goes to ChangePageInvite on the panel found by targetResetPanelName.
 		targetInvitePanel.SendMessage("ChangePageInvite", -1);
 		PanelController targetPanelController = targetInvitePanel.GetComponent(typeof(PanelController)) as PanelController;
@@ -246,14 +235,14 @@ public class LoadData : MonoBehaviour
 			string path = null;
 			
 			if (Application.isEditor)
-				path = Path.Combine(Application.dataPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("img/", profilePictureId[i].ToString()), ".png"));
+				path = Path.Combine(Application.dataPath, "img/" + profilePictureId[i].ToString() + ".png");
 			else
-				path = Path.Combine(Application.persistentDataPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("img/", profilePictureId[i].ToString()), ".png"));
+				path = Path.Combine(Application.persistentDataPath, "img/" + profilePictureId[i].ToString() + ".png");
 			
 			if (!File.Exists(path))
 			{
 				
-				WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://graph.facebook.com/", profilePictureId[i].ToString()), "/picture?type=square"));
+				WWW www = new WWW("https://graph.facebook.com/" + profilePictureId[i].ToString() + "/picture?type=square");
 				yield return www;
 				
 				// This second request overwrites profilePicture[index] whenever it finishes, even
@@ -279,7 +268,7 @@ public class LoadData : MonoBehaviour
 	
 	public virtual System.Collections.IEnumerator LoadImageFormServer(int index)
 	{
-		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://graph.facebook.com/", profilePictureId[index].ToString()), "/picture?type=square"));
+		WWW www = new WWW("https://graph.facebook.com/" + profilePictureId[index].ToString() + "/picture?type=square");
 		yield return www;
 		
 		profilePicture[index] = www.texture;
@@ -302,14 +291,14 @@ public class LoadData : MonoBehaviour
 			string path = null;
 			
 			if (Application.isEditor)
-				path = Path.Combine(Application.dataPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("img/", SocialHelper.topWorld[i].id.ToString()), ".png"));
+				path = Path.Combine(Application.dataPath, "img/" + SocialHelper.topWorld[i].id.ToString() + ".png");
 			else
-				path = Path.Combine(Application.persistentDataPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("img/", SocialHelper.topWorld[i].id.ToString()), ".png"));
+				path = Path.Combine(Application.persistentDataPath, "img/" + SocialHelper.topWorld[i].id.ToString() + ".png");
 			
 			if (!File.Exists(path))
 			{
 				
-				WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://graph.facebook.com/", SocialHelper.topWorld[i].id.ToString()), "/picture?type=square"));
+				WWW www = new WWW("https://graph.facebook.com/" + SocialHelper.topWorld[i].id.ToString() + "/picture?type=square");
 				yield return www;
 				
 				// This reads profileRankPictureId[index], so it relies on that list having been
@@ -332,7 +321,7 @@ public class LoadData : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator LoadRankingImageFromServer(int index)
 	{
-		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://graph.facebook.com/", profileRankPictureId[index].ToString()), "/picture?type=square"));
+		WWW www = new WWW("https://graph.facebook.com/" + profileRankPictureId[index].ToString() + "/picture?type=square");
 		yield return www;
 		
 		profileRankPicture[index] = www.texture;
@@ -347,10 +336,7 @@ public class LoadData : MonoBehaviour
 		form.AddField("app_secret", DataManager.app.appSecret);
 		form.AddField("fbid", DataManager.fbId);
 		
-		string url = null;
-		
-		url = DataManager.app.serverURL;
-		url = RuntimeServices.op_Addition(url, "/projector/getbonus");
+		string url = DataManager.app.serverURL + "/projector/getbonus";
 		
 		WWW www = new WWW(url, form);
 		yield return www;

@@ -41,8 +41,7 @@ public class LocalizeData
 	public virtual void UpdateForType(System.Type type, LocalizeData source, LocalizeData destination)
 	{
 		FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			fieldInfo.SetValue(destination, fieldInfo.GetValue(source));
 		}

@@ -34,8 +34,7 @@ public class PlayerProfile
 	public virtual void UpdateForType(Type type, PlayerProfile source, PlayerProfile destination)
 	{
 		FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			fieldInfo.SetValue(destination, fieldInfo.GetValue(source));
 		}

@@ -25,12 +25,9 @@ public class PushManager : MonoBehaviour
 
     public static void Register ()
     {
-        AndroidJavaClass pushActivity = null;
-        AndroidJavaClass unityPlayer;
-        AndroidJavaObject currentActivity;
-        unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        pushActivity = new AndroidJavaClass("th.co.dralano.push.MainActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass pushActivity = new AndroidJavaClass("th.co.dralano.push.MainActivity");
         pushActivity.SetStatic("gameObjectName", instance.gameObject.name);
         pushActivity.CallStatic("enablePush", currentActivity);
     }

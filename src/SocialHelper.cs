@@ -98,9 +98,7 @@ public class SocialHelper : MonoBehaviour
 		form.AddField("app_key", DataManager.app.appKey);
 		form.AddField("app_secret", DataManager.app.appSecret);
 		form.AddField("fbid", SocialManager.meId);
-		string url = null;
-		url = DataManager.app.serverURL;
-		url += api;
+		string url = DataManager.app.serverURL + api;
 		WWW www = new WWW(url, form);
 		yield return www;
 		// A failed request or an answer that is not JSON gives an empty list, so the callback still runs.
@@ -132,9 +130,7 @@ public class SocialHelper : MonoBehaviour
 			}
 			form.AddField("friends[]", SocialManager.meId);
 		}
-		string url = null;
-		url = DataManager.app.serverURL;
-		url += api;
+		string url = DataManager.app.serverURL + api;
 		WWW www = new WWW(url, form);
 		yield return www;
 		IDictionary response = Json.Deserialize(www.text) as IDictionary ?? new Hashtable();
@@ -166,9 +162,7 @@ public class SocialHelper : MonoBehaviour
 		form.AddField("app_key", DataManager.app.appKey);
 		form.AddField("app_secret", DataManager.app.appSecret);
 		form.AddField("fbid", SocialManager.meId);
-		string url = null;
-		url = DataManager.app.serverURL;
-		url += "/user/add";
+		string url = DataManager.app.serverURL + "/user/add";
 		WWW www = new WWW(url, form);
 		yield return www;
 		loginCallback.Call(new object[1] { true });
@@ -182,9 +176,7 @@ public class SocialHelper : MonoBehaviour
 		form.AddField("sender", SocialManager.meId);
 		form.AddField("receiver", id);
 		form.AddField("id", id);
-		string url = null;
-		url = DataManager.app.serverURL;
-		url += api;
+		string url = DataManager.app.serverURL + api;
 		WWW www = new WWW(url, form);
 		yield return www;
 		// A failed request or an answer that is not JSON has no status, so it is reported as a failure.

@@ -116,17 +116,17 @@ public class SocialManager : MonoBehaviour
 		{
 			return false;
 		}
-		string text = null;
-		string text2 = null;
+		string achievementName = null;
+		string iconName = null;
 		switch (achievementID)
 		{
 		case 1:
-			text = "Master of Corn";
-			text2 = "corn";
+			achievementName = "Master of Corn";
+			iconName = "corn";
 			break;
 		}
-		instance.message = "I have completed " + text + " achievement. Come and see could you achieve this as well!";
-		instance.iconURL = "http://www.countrylife.example/download/icon-" + text2 + ".jpg";
+		instance.message = "I have completed " + achievementName + " achievement. Come and see could you achieve this as well!";
+		instance.iconURL = "http://www.countrylife.example/download/icon-" + iconName + ".jpg";
 		instance.PostToWall();
 		return true;
 	}
@@ -145,8 +145,7 @@ public class SocialManager : MonoBehaviour
 		dictionary.Add("picture", instance.iconURL);
 		dictionary.Add("caption", instance.CAPTION);
 		dictionary.Add("description", instance.message);
-		Dictionary<string, string> data = dictionary;
-		FacebookAndroid.showDialog("feed", data);
+		FacebookAndroid.showDialog("feed", dictionary);
 		return true;
 	}
 
@@ -161,8 +160,7 @@ public class SocialManager : MonoBehaviour
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
 		dictionary.Add("message", message);
 		dictionary.Add("to", receiverId);
-		Dictionary<string, string> data = dictionary;
-		FacebookAndroid.showDialog("apprequests", data);
+		FacebookAndroid.showDialog("apprequests", dictionary);
 		return true;
 	}
 

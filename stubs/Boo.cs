@@ -14,8 +14,6 @@ namespace Boo.Lang.Runtime
 {
     public static class RuntimeServices
     {
-        public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-
         /// <summary>Numbers compare by value across types (a long 0 equals an int 0); others by Equals.</summary>
         public static bool EqualityOperator(object lhs, object rhs)
         {
