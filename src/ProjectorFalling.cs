@@ -72,11 +72,10 @@ public class ProjectorFalling : MonoBehaviour
             this.gameManager.projectorList.RemoveAt(0);
             UnityEngine.Object.Destroy(gameObject);
         }
-        int index;
         // Once the item is at or below y 0.09 and was not slid, every character standing on the
         // lane matching this category plays its reaction animation each frame.
         if (!(this.transform.position.y > 0.09f) && !this.fastMove){
-            for (index = 0; index < this.gameManager.characterObject.Length; index++) {
+            for (int index = 0; index < this.gameManager.characterObject.Length; index++) {
                 if (((StandingFloor) this.gameManager.characterObject[index].transform.parent.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() == CheckProjectorIndex()) {
                     ((CharacterAnimation) this.gameManager.characterObject[index].GetComponent(typeof(CharacterAnimation))).GetMeAnim();
                 }
@@ -87,23 +86,17 @@ public class ProjectorFalling : MonoBehaviour
     public virtual void FixedUpdate ()
     {
         if (this.fallingDown && !PanelController.pauseGame) {
-            float f;
-            Vector3 position;
             // Example: speedFalling 40 moves 0.4 units per second, so 0.008 per step at a 0.02
             // fixed step.
-            f = this.gameObject.transform.position.y - UnityEngine.Time.fixedDeltaTime * (this.speedFalling / 100f);
-            position = this.gameObject.transform.position;
-            position.y = f;
+            Vector3 position = this.gameObject.transform.position;
+            position.y -= UnityEngine.Time.fixedDeltaTime * (this.speedFalling / 100f);
             this.gameObject.transform.position = position;
         }
     }
 
     public virtual int CheckProjectorIndex ()
     {
-        int project;
-        project = new int();
-        project = this.projectorIndex;
-        return project;
+        return this.projectorIndex;
     }
 
     /// <summary>
@@ -114,26 +107,19 @@ public class ProjectorFalling : MonoBehaviour
     {
         if (!this.fastMove) {
             this.fastMove = true;
-            float linePosition;
-            linePosition = new float();
             // lineIndex is one-based, so 1 selects standPoint[0].
-            linePosition = this.gameManager.standPoint[lineIndex - 1].transform.position.x;
+            float linePosition = this.gameManager.standPoint[lineIndex - 1].transform.position.x;
             this.fallingDown = false;
             bool moveSide = true;
-            float startTime;
-            startTime = UnityEngine.Time.time;
+            float startTime = UnityEngine.Time.time;
             this.speedFalling *= 10f;
             while (moveSide) {
                 if (!PanelController.pauseGame) {
-                    float a;
-                    Vector3 position;
-                    float f;
                     // The Lerp factor reaches 1 after 0.2 seconds of game time, which gives x
                     // exactly equal to linePosition and ends the loop. Time spent paused still
                     // counts toward this.
-                    a = f = Mathf.Lerp(this.gameObject.transform.position.x, linePosition, (UnityEngine.Time.time - startTime) * 5f);
-                    position = this.gameObject.transform.position;
-                    position.x = f;
+                    Vector3 position = this.gameObject.transform.position;
+                    position.x = Mathf.Lerp(position.x, linePosition, (UnityEngine.Time.time - startTime) * 5f);
                     this.gameObject.transform.position = position;
                     if (this.gameObject.transform.position.x == linePosition) {
                         moveSide = false;
@@ -152,9 +138,8 @@ public class ProjectorFalling : MonoBehaviour
     public virtual void OnTriggerEnter ( Collider hit )
     {
         if (hit.collider.tag == "StandPoint") {
-            int characterIndex;
             // Floor indexes are one-based, so subtract 1 to index characterObject.
-            characterIndex = ((StandingFloor) hit.collider.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() - 1;
+            int characterIndex = ((StandingFloor) hit.collider.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() - 1;
             if (((StandingFloor) hit.collider.GetComponent(typeof(StandingFloor))).CheckStandingFloorIndex() == CheckProjectorIndex()) {
                 this.gameManager.gameStatus.playerScore += this.gameManager.totalPlayerScoreNow;
                 this.gameManager.comboTimer = this.gameManager.gameStatus.comboTime;

@@ -33,14 +33,9 @@ public class SpawnProjector : MonoBehaviour
         // game has started, time remains and the game is not paused.
         if (!(this.spawnSpeedInSec <= this.spawnProjectorSpeed) && !this.gameManager.gameStatus.TimeUp && this.gameManager.gameStart && !PanelController.pauseGame) {
             this.spawnSpeedInSec = 0;
-            int randomLocationSpawn;
-            randomLocationSpawn = new int();
-            randomLocationSpawn = UnityEngine.Random.Range(0, 100) % 4;
-            int randomSpawn;
-            randomSpawn = new int();
-            randomSpawn = UnityEngine.Random.Range(0, 100) % this.projector.Length;
+            int randomLocationSpawn = UnityEngine.Random.Range(0, 100) % 4;
+            int randomSpawn = UnityEngine.Random.Range(0, 100) % this.projector.Length;
             int randomType;
-            randomType = new int();
             // A pending bonus is used once and forces type 4, which becomes projectorIndex 5, the
             // bonus item. Otherwise the type is 0 to 3, which becomes a projectorIndex of 1 to 4.
             if (this.loadData.playerGetBonus) {
@@ -49,8 +44,7 @@ public class SpawnProjector : MonoBehaviour
             } else {
                 randomType = UnityEngine.Random.Range(0, 100) % 4;
             }
-             GameObject fallingRef = null;
-            fallingRef = this.projector[randomSpawn];
+            GameObject fallingRef = this.projector[randomSpawn];
             ((ProjectorFalling) fallingRef.GetComponent(typeof(ProjectorFalling))).projectorIndex = randomType + 1;
             // earlyspeedFalling applies once gameTimer is at or below speedUpTimer; fallingSpeed
             // applies while gameTimer is above it.

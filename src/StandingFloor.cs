@@ -57,26 +57,22 @@ public class StandingFloor : MonoBehaviour
 		// green and blue, so each channel change is read back and written separately.
 		if(standIndex == 1 || standIndex == 3)
 		{
-			int green = 0;			
 			Color arrowColor = winkTowerObj.renderer.material.color;	
-			arrowColor.b = green;
+			arrowColor.b = 0;
 			winkTowerObj.renderer.material.color = arrowColor;
 						
 		}else if(standIndex == 2){
-			int green = 0;			
 			Color arrowColor = winkTowerObj.renderer.material.color;	
-			arrowColor.g = green;
+			arrowColor.g = 0;
 			winkTowerObj.renderer.material.color = arrowColor;
 			
-			int blue = 0;			
 			Color arrowColorBlue = winkTowerObj.renderer.material.color;	
-			arrowColorBlue.b = blue;
+			arrowColorBlue.b = 0;
 			winkTowerObj.renderer.material.color = arrowColorBlue;
 						
 		}else if(standIndex == 4){
-			int red = 0;			
 			Color arrowColor = winkTowerObj.renderer.material.color;	
-			arrowColor.r = red;
+			arrowColor.r = 0;
 			winkTowerObj.renderer.material.color = arrowColor;
 			
 		}
@@ -87,9 +83,8 @@ public class StandingFloor : MonoBehaviour
 			isUp = true;
 			isDown = false;
 			
-			int alpha = 0;			
 			Color arrowColor = winkTowerObj.renderer.material.color;	
-			arrowColor.a = alpha;
+			arrowColor.a = 0;
 			winkTowerObj.renderer.material.color = arrowColor;
 		}
 		else
@@ -97,9 +92,8 @@ public class StandingFloor : MonoBehaviour
 			isUp = false;
 			isDown = true;	
 
-			int alpha = 1;			
 			Color arrowColor = winkTowerObj.renderer.material.color;	
-			arrowColor.a = alpha;
+			arrowColor.a = 1;
 			winkTowerObj.renderer.material.color = arrowColor;		
 		}
 		
@@ -144,9 +138,6 @@ public class StandingFloor : MonoBehaviour
 	}
 	
 	public int CheckStandingFloorIndex(){
-		int index = new int();
-		index = standIndex;
-		
-		return index;		
+		return standIndex;
 	}
 }
