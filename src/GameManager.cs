@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour
 				}					
 			}
 
-			panelController.ChangeUI(2, 8);			
+			panelController.ChangeUI((int)PanelController.MainPage.GamePlay, (int)PanelController.PopupPage.TimeUp);			
 
 			
 			characterObject[0].transform.parent.GetComponent<StandingFloor> ().DisableWinkTowerObj();
@@ -220,7 +220,7 @@ public class GameManager : MonoBehaviour
 			// Setting isTimeUp stops Update from running the timer and combo scoring until
 			// OnRestartGame clears it.
 			isTimeUp = true;
-			panelController.ChangeUI(2, 16);	
+			panelController.ChangeUI((int)PanelController.MainPage.GamePlay, 16);	
 
 			for(int i = 0; i < characterObject.Length; i++)
 			{
@@ -268,7 +268,7 @@ public class GameManager : MonoBehaviour
 	public void Skip()
 	{
 		SoundController.PlaySound(timeOutSound,gameObject.GetComponent< AudioSource >());	
-		panelController.ChangeUI(2, 9);
+		panelController.ChangeUI((int)PanelController.MainPage.GamePlay, (int)PanelController.PopupPage.Result);
         
         showBeforeResultObj.SetActiveRecursively(false);
 

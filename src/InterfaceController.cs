@@ -145,7 +145,7 @@ public class InterfaceController : MonoBehaviour {
 	
 	public IEnumerator ShowText( int index )
 	{			
-		float speedChangeText = default(float);
+		float speedChangeText = 0;
 		
 		#region First mode
 		if (index == 1) 

@@ -98,8 +98,7 @@ public class PanelController : MonoBehaviour {
         rankingLoader                   = ((RankingLoader)(gameObject.GetComponent(typeof(RankingLoader))));
         loadData                        = ((LoadData)(GameObject.Find("LoadData").GetComponent(typeof(LoadData))));
         
-        string path                   = null;
-        path                          = System.IO.Path.Combine(Application.persistentDataPath,"img");
+        string path                   = System.IO.Path.Combine(Application.persistentDataPath,"img");
         if(System.IO.Directory.Exists(path))
             System.IO.Directory.Delete(path,true);
         System.IO.Directory.CreateDirectory(path);
@@ -107,7 +106,7 @@ public class PanelController : MonoBehaviour {
         // Runs before gameManager is fetched. The LoginPage branch of SetUI never reads
         // gameManager, so this order works. A page that does read it would need the lookup moved
         // above this call.
-        ChangeUI((int)MainPage.LoginPage,0);
+        ChangeUI((int)MainPage.LoginPage,(int)PopupPage.None);
         gameManager                     = (GameManager)(gameManagerObj.GetComponent(typeof(GameManager)));
         // Forces the first Update to work out the page-arrow states.
         checkButton                     = true;
@@ -303,7 +302,7 @@ public class PanelController : MonoBehaviour {
                 rankingLoader.rankingMaxIndex = Mathf.CeilToInt(SocialHelper.topFriend.Count*1f/rankingLoader.profilePerPage);
                 rankingLoader.worldRankingMaxIndex = Mathf.CeilToInt(SocialHelper.topWorld.Count*1f/rankingLoader.profilePerPage);
                 Fade.alphaFade = 1;
-                ChangeUI((int)MainPage.MenuPage,0);
+                ChangeUI((int)MainPage.MenuPage,(int)PopupPage.None);
 				// -1 is the argument used whenever a ranking or invite list is opened fresh. 0 and
 				// 1 are used by the previous and next arrows.
 				StartCoroutine(rankingLoader.ChangePageRanking(-1));
@@ -323,7 +322,7 @@ public class PanelController : MonoBehaviour {
                     if(loadData.playerEnegy>0) {
                         loadData.DecreaseEnegy();
                         yield return StartCoroutine(Fade.FadeAnimation(5,true));
-                        ChangeUI((int)MainPage.BeforeStart,0);
+                        ChangeUI((int)MainPage.BeforeStart,(int)PopupPage.None);
                     }
                 }
                 else {
@@ -337,12 +336,12 @@ public class PanelController : MonoBehaviour {
             else if(button.BeforeStart == gameObj) {
                 yield return StartCoroutine(Fade.FadeAnimation(2,true));
                 
-                ChangeUI((int)MainPage.GamePlay,0);
+                ChangeUI((int)MainPage.GamePlay,(int)PopupPage.None);
             }
             else if(button.MainMenuPanel[1] == gameObj) {
                 buttonAction = true;
                 yield return StartCoroutine(Fade.FadeAnimation(5,true));
-                ChangeUI((int)MainPage.InviteFriend,0);
+                ChangeUI((int)MainPage.InviteFriend,(int)PopupPage.None);
                 
 				StartCoroutine(rankingLoader.ChangePageInvite(-1));
                 checkButton = true;
@@ -497,7 +496,7 @@ public class PanelController : MonoBehaviour {
             if(button.PausePanel[0] == gameObj) {
                 buttonAction = true;
                 pauseGame = false;            
-                ChangeUI((int)MainPage.GamePlay,0);
+                ChangeUI((int)MainPage.GamePlay,(int)PopupPage.None);
             }
             else if(button.PausePanel[1] == gameObj) {
                 // Retry from pause costs one energy, just like starting from the menu. With none
@@ -509,7 +508,7 @@ public class PanelController : MonoBehaviour {
                     gameManager.OnRestartGame();
                     pauseGame = false;
                     yield return StartCoroutine(Fade.FadeAnimation(5,true));
-                    ChangeUI((int)MainPage.GamePlay,0);
+                    ChangeUI((int)MainPage.GamePlay,(int)PopupPage.None);
                     // Set after the fade and after the page change, so play resumes only once
                     // gameplay is visible.
                     gameManager.gameStart=true;
@@ -530,7 +529,7 @@ public class PanelController : MonoBehaviour {
             if(button.StarPanel[0] == gameObj) {
                 buttonAction = true;
                 if(nowMainPage==MainPage.MenuPage) {
-                    ChangeUI((int)MainPage.MenuPage,0);
+                    ChangeUI((int)MainPage.MenuPage,(int)PopupPage.None);
                 }
                 else if(nowMainPage==MainPage.GamePlay) {
                     ChangeUI((int)MainPage.GamePlay,(int)PopupPage.Pause);
@@ -543,7 +542,7 @@ public class PanelController : MonoBehaviour {
             if(button.InvitePanelButton[0] == gameObj) {
                 buttonAction = true;
                 yield return StartCoroutine(Fade.FadeAnimation(5,true));
-                ChangeUI((int)MainPage.MenuPage,0);
+                ChangeUI((int)MainPage.MenuPage,(int)PopupPage.None);
                 nowScorePage = ScorePage.Friend;
                 
 				StartCoroutine(rankingLoader.ChangePageRanking(-1));
@@ -565,7 +564,7 @@ public class PanelController : MonoBehaviour {
             }
             if(button.NotConnectButton[0] == gameObj) {
                 buttonAction = true;
-                ChangeUI((int)MainPage.LoginPage,0);
+                ChangeUI((int)MainPage.LoginPage,(int)PopupPage.None);
             }
             if(button.RankingButton[0] == gameObj) {
                 // Switching tabs reloads the list only when the tab actually changes. Tapping the
@@ -672,13 +671,10 @@ public class PanelController : MonoBehaviour {
     /// panels, so any earlier popup stays active unless that branch hides it.
     /// </summary>
     public virtual IEnumerator SetUI() {
-        int panelCount = 0;
-        
         //Enable/Disable MainPage Panel
         if(nowMainPage==MainPage.LoginPage) {
             Enable(panel.LoginPanel);
-            panelCount = 0;
-            for(; panelCount<panel.GamePlayPanel.Length; panelCount++) {
+            for(int panelCount = 0; panelCount<panel.GamePlayPanel.Length; panelCount++) {
                 Disable(panel.GamePlayPanel[panelCount]);
             }
             Disable(panel.MainMenuPanel);
@@ -687,8 +683,7 @@ public class PanelController : MonoBehaviour {
         else if(nowMainPage==MainPage.MenuPage) {
             Enable(panel.MainMenuPanel);
             CheckplayerEnegy();
-            panelCount = 0;
-            for(; panelCount<panel.GamePlayPanel.Length; panelCount++) {
+            for(int panelCount = 0; panelCount<panel.GamePlayPanel.Length; panelCount++) {
                 Disable(panel.GamePlayPanel[panelCount]);
             }
             checkButton = true;
@@ -696,8 +691,7 @@ public class PanelController : MonoBehaviour {
             Disable(panel.InvitePanel);
         }
         else if(nowMainPage==MainPage.GamePlay) {
-            panelCount = 0;
-            for(; panelCount<panel.GamePlayPanel.Length; panelCount++) {
+            for(int panelCount = 0; panelCount<panel.GamePlayPanel.Length; panelCount++) {
                 Enable(panel.GamePlayPanel[panelCount]);
             }
             // Hides any leftover result display from the previous round before play starts.
@@ -711,8 +705,7 @@ public class PanelController : MonoBehaviour {
             Disable(panel.LoginPanel);
             Disable(panel.MainMenuPanel);
             Disable(panel.InvitePanel);
-            panelCount = 0;
-            for(; panelCount<panel.GamePlayPanel.Length; panelCount++) {
+            for(int panelCount = 0; panelCount<panel.GamePlayPanel.Length; panelCount++) {
                 Disable(panel.GamePlayPanel[panelCount]);
             }
         }
@@ -720,8 +713,7 @@ public class PanelController : MonoBehaviour {
             Enable(panel.InvitePanel);
             Disable(panel.LoginPanel);
             Disable(panel.MainMenuPanel);
-            panelCount = 0;
-            for(; panelCount<panel.GamePlayPanel.Length; panelCount++) {
+            for(int panelCount = 0; panelCount<panel.GamePlayPanel.Length; panelCount++) {
                 Disable(panel.GamePlayPanel[panelCount]);
             }
         }
@@ -912,8 +904,7 @@ public class PanelController : MonoBehaviour {
     /// on, and nameTexture2 when it is off.
     /// </summary>
     public virtual void SwapSoundButton(GameObject gameObj, string nameTexture1, string nameTexture2) {
-        UISprite setting = null;
-        setting = ((UISprite)gameObj.transform.GetChild(0).GetComponent(typeof(UISprite)));
+        UISprite setting = ((UISprite)gameObj.transform.GetChild(0).GetComponent(typeof(UISprite)));
         
         if(SoundManager.soundOn)
             setting.spriteName = nameTexture1;
@@ -985,12 +976,12 @@ public class PanelController : MonoBehaviour {
 		}
 		else if (cButton == button.bs_skipButton ||cButton == button.bs0_skipButton) {
 			yield return StartCoroutine (Fade.FadeAnimation (2, true));
-			ChangeUI ((int)MainPage.GamePlay, 0);
+			ChangeUI ((int)MainPage.GamePlay, (int)PopupPage.None);
 		}
 		else if (cButton == button.bs_playButton) {
 			yield return StartCoroutine (Fade.FadeAnimation (2, true));
 				
-			ChangeUI ((int)MainPage.GamePlay, 0);
+			ChangeUI ((int)MainPage.GamePlay, (int)PopupPage.None);
 		}
 		else if (cButton == button.bs_BussinessBT){
 			gameManager.MoveToBrowser (1);
