@@ -191,10 +191,7 @@ public class SocialManager : MonoBehaviour
 
 	private void GetFriends()
 	{
-		Facebook.instance.getFriends(delegate(string e, object d)
-		{
-			FriendsHandler(e, d);
-		});
+		Facebook.instance.getFriends(FriendsHandler);
 	}
 
 	private void FriendsHandler(string error, object data)
