@@ -106,8 +106,8 @@ public class DataManager : MonoBehaviour
                 player.Init(profiles[0]);
             }
             loadedFromCloud = true;
-        } else if (loadedFromCloud) {
-            StartCoroutine(SaveToCloud());
+        } else {
+            SaveProfile();
         }
         loadProfileSucceed = true;
     }
