@@ -24,7 +24,7 @@ public class MoveClickBTScript : MonoBehaviour
 	/// Snaps to the first position; the cycle then runs 1 to 4 and back to 1 one step per second.
 	/// </summary>
 	public void StartTween (){
-		transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,transform.localPosition.z );
+		MoveTo(move1Pos);
 		index = 1;
 		lastIndex = 0 ;
 		goToRight = true;
@@ -51,7 +51,7 @@ public class MoveClickBTScript : MonoBehaviour
 			switch(index){
 				
 				case 1: 
-					transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,transform.localPosition.z );
+					MoveTo(move2Pos);
 				
 					goToRight = true;
 					
@@ -65,9 +65,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 2:
 				
 					if(goToRight){	
-						transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,transform.localPosition.z );
+						MoveTo(move3Pos);
 					}else{
-						transform.localPosition = new Vector3( move1Pos.x , move1Pos.y ,transform.localPosition.z );
+						MoveTo(move1Pos);
 					}
 					
 					lastIndex = index ;					
@@ -79,9 +79,9 @@ public class MoveClickBTScript : MonoBehaviour
 				case 3:
 			
 					if(goToRight){	
-						transform.localPosition = new Vector3( move4Pos.x , move4Pos.y ,transform.localPosition.z );
+						MoveTo(move4Pos);
 					}else{
-						transform.localPosition = new Vector3( move2Pos.x , move2Pos.y ,transform.localPosition.z );
+						MoveTo(move2Pos);
 					}
 					
 					lastIndex = index ;					
@@ -92,7 +92,7 @@ public class MoveClickBTScript : MonoBehaviour
 					
 				case 4:
 					
-					transform.localPosition = new Vector3( move3Pos.x , move3Pos.y ,transform.localPosition.z );
+					MoveTo(move3Pos);
 					goToRight = false;
 					
 					lastIndex = index ;					
@@ -104,6 +104,13 @@ public class MoveClickBTScript : MonoBehaviour
 				
 		}
 		
+	}
+	
+	/// <summary>
+	/// Moves to a position of the cycle and keeps the current depth.
+	/// </summary>
+	void MoveTo(Vector2 position){
+		transform.localPosition = new Vector3( position.x , position.y ,transform.localPosition.z );
 	}
 	
 	/// <summary>
